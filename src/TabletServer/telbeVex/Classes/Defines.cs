@@ -18,4 +18,27 @@ namespace telbeVex.Classes
         [FieldOffset(5)]
         public bool HoldOption;
     };
+
+    public struct RPRect
+    {
+        public short X;
+        public short Y;
+        public short Width;
+        public short Height;
+
+        public RPRect(short x, short y, short width, short height)
+        {
+            X = x;
+            Y = y;
+            Width = width;
+            Height = height;
+        }
+    };
+
+    public struct RPScreenDataType
+    {
+        public RPRect Frame;
+        public uint Id;
+        public uint ScreenNumber;
+    };
 }
