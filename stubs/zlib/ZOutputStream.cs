@@ -27,7 +27,7 @@ namespace zlib
             _compress = true;
             _out.WriteByte(0x78);
             _out.WriteByte(0x9C);
-            _deflate = new DeflateStream(_out, level == 0 ? CompressionLevel.NoCompression : CompressionLevel.Optimal, true);
+            _deflate = new DeflateStream(_out, CompressionLevel.Optimal, true);
         }
 
         public ZOutputStream(Stream output)
