@@ -64,6 +64,29 @@ namespace telbeVex.Tests
         }
 
         [Fact]
+        public void CreateTilesStartsANewTileOnTheNextRow()
+        {
+            Bitmap previous = Frame(false);
+            Bitmap current = Frame(false);
+            for (int y = 0; y < 128; y++)
+            {
+                for (int x = 64; x < 192; x++)
+                {
+                    if ((x < 128) == (y < 64))
+                    {
+                        current.SetPixel(x, y, Color.FromArgb(255, x, y, 0));
+                    }
+                }
+            }
+            RPMosaic mosaic = new RPMosaic();
+
+            mosaic.CreateTiles(current, Util.ImageToByte(previous));
+
+            Assert.Equal(new[] { new Rectangle(64, 0, 64, 64), new Rectangle(128, 64, 64, 64) },
+                         mosaic.Tiles.Select(t => t.SrcRect));
+        }
+
+        [Fact]
         public void CreateTilesWithoutPreviousFrameGivesNothing()
         {
             RPMosaic mosaic = new RPMosaic();

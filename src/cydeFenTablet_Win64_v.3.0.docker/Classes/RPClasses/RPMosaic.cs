@@ -140,7 +140,7 @@ namespace telbeVex.Classes.RPClasses
                                             }
                                         }
                                     }
-                                    if (tile != null && tile.SrcRect.Left + tile.SrcRect.Width == xx &&
+                                    if (tile != null && tile.SrcRect.Top == yy && tile.SrcRect.Left + tile.SrcRect.Width == xx &&
                                         tile.SrcRect.Height == tileHeight &&
                                         tile.IsUniqueColor == isUniqueColor &&
                                         tile.Color == colorUnique)
