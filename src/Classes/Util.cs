@@ -179,12 +179,12 @@ namespace telbeVex.Classes
             {
                 int len = arrayDest.Length;
                 int len2 = pattern.Length;
-                int nn = len2;
+                int filled = len2;
                 Buffer.BlockCopy(pattern, 0, arrayDest, 0, len2);
-                while (nn < arrayDest.Length)
+                while (filled < arrayDest.Length)
                 {
-                    Buffer.BlockCopy(arrayDest, 0, arrayDest, nn, arrayDest.Length - nn < nn ? arrayDest.Length - nn : nn);
-                    nn += nn;
+                    Buffer.BlockCopy(arrayDest, 0, arrayDest, filled, arrayDest.Length - filled < filled ? arrayDest.Length - filled : filled);
+                    filled += filled;
                 }
             }
         }

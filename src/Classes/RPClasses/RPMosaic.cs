@@ -62,19 +62,19 @@ namespace telbeVex.Classes.RPClasses
                 if(dataPreviousImage != null)
                 {
                     imageData = Util.ImageToByte(imgReference);
-                    int size1= imageData.Length;
-                    int size2 = dataPreviousImage.Length;
-                    if (imageData != null && size1 > 0 && size2 > 0 && size1 == size2)
+                    int currentSize = imageData.Length;
+                    int previousSize = dataPreviousImage.Length;
+                    if (imageData != null && currentSize > 0 && previousSize > 0 && currentSize == previousSize)
                     {
 
-                        IntPtr unmanagedPointer1 = Marshal.UnsafeAddrOfPinnedArrayElement(imageData, 0);
-                        IntPtr unmanagedPointer2 = Marshal.UnsafeAddrOfPinnedArrayElement(dataPreviousImage, 0);
+                        IntPtr currentPointer = Marshal.UnsafeAddrOfPinnedArrayElement(imageData, 0);
+                        IntPtr previousPointer = Marshal.UnsafeAddrOfPinnedArrayElement(dataPreviousImage, 0);
 
                         RPTile tile = null;
 
                         _imgWidth = imgReference.Width;
                         _imgHeight = imgReference.Height;
-                        int rowSize = size2 / _imgHeight;
+                        int rowSize = previousSize / _imgHeight;
                         for (int yy = 0; yy < _imgHeight; yy += kPixelSize)
                         {
                             for (int xx = 0; xx < _imgWidth; xx += kPixelSize)
@@ -89,7 +89,7 @@ namespace telbeVex.Classes.RPClasses
 
                                 for (int y = offset; y < offset + tileHeight * rowSize; y += rowSize)
                                 {
-                                    int size = memcmp(unmanagedPointer1 + y, unmanagedPointer2 + y, len);
+                                    int difference = memcmp(currentPointer + y, previousPointer + y, len);
                                     
                                     if (isUniqueColor)
                                     {
@@ -101,14 +101,14 @@ namespace telbeVex.Classes.RPClasses
                                         else
                                         {
                                             
-                                            IntPtr  unmanagedPointer3 = Marshal.UnsafeAddrOfPinnedArrayElement(color, 0);
-                                            int someSize = memcmp(unmanagedPointer1 + y, unmanagedPointer3, len);
-                                            if (someSize != 0)
+                                            IntPtr colorPointer = Marshal.UnsafeAddrOfPinnedArrayElement(color, 0);
+                                            int colorDifference = memcmp(currentPointer + y, colorPointer, len);
+                                            if (colorDifference != 0)
                                                 isUniqueColor = false;
                                         }
                                     }
                                     
-                                    if (size != 0)
+                                    if (difference != 0)
                                     {
                                         isDifferent = true;
                                         if (!isUniqueColor)
@@ -246,7 +246,7 @@ namespace telbeVex.Classes.RPClasses
 
         private Bitmap MakePicture(Rectangle rect, ref byte[] imgData)
         {
-            Bitmap temppic = null;
+            Bitmap picture = null;
             try
             {
                 if (rect.Width > 0 && rect.Height > 0)
@@ -290,13 +290,13 @@ namespace telbeVex.Classes.RPClasses
                                            (int)destRowSize);
                         }
                     }
-                    temppic = Util.BytesToBitmap(destData, rect.Width, rect.Height, (int)destRowSize);
+                    picture = Util.BytesToBitmap(destData, rect.Width, rect.Height, (int)destRowSize);
                 }
             }
             catch (Exception)
             {
             }
-            return temppic;
+            return picture;
         }
 
     }
