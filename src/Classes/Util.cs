@@ -20,7 +20,7 @@ namespace telbeVex.Classes
             {
                 arrayData = new byte[data.Length + 5];
                 arrayData[0] = opcode;
-                Buffer.BlockCopy(System.BitConverter.GetBytes((uint)data.Length), 0, arrayData, 1, 4);
+                Buffer.BlockCopy(BitConverter.GetBytes((uint)data.Length), 0, arrayData, 1, 4);
                 Buffer.BlockCopy(data, 0, arrayData, 5, data.Length);
             }
             return arrayData;
@@ -73,7 +73,7 @@ namespace telbeVex.Classes
                 // Get an ImageCodecInfo object that represents the JPEG codec.
                 ImageCodecInfo[] imageCodecs = ImageCodecInfo.GetImageEncoders();
                 EncoderParameters encoderParams = new EncoderParameters(1);
-                encoderParams.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)(int)(quality * 100));
+                encoderParams.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)(quality * 100));
 
                 MemoryStream stream = new MemoryStream();
 
@@ -177,7 +177,6 @@ namespace telbeVex.Classes
         {
             if (arrayDest != null && pattern != null)
             {
-                int len = arrayDest.Length;
                 int len2 = pattern.Length;
                 int filled = len2;
                 Buffer.BlockCopy(pattern, 0, arrayDest, 0, len2);
@@ -223,11 +222,11 @@ namespace telbeVex.Classes
             return outData;
         }
 
-        public static void CopyStream(System.IO.Stream input, System.IO.Stream output)
+        public static void CopyStream(Stream input, Stream output)
         {
             byte[] buffer = new byte[2000];
             int len;
-            while ((len = input.Read(buffer, 0, 2000)) > 0)
+            while ((len = input.Read(buffer, 0, buffer.Length)) > 0)
             {
                 output.Write(buffer, 0, len);
             }

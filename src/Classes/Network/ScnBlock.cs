@@ -16,8 +16,7 @@ namespace telbeVex.Classes.Network
             
             try
             {
-                byte opcode = data[0];
-                bloc.Opcode = opcode;
+                bloc.Opcode = data[0];
                 bloc.Length = BitConverter.ToUInt32(data, 1);
                 if (bloc.Length > (uint)(data.Length - 5))
                 {

@@ -135,7 +135,7 @@ namespace telbeVex.Classes.RPClasses
                                             isUniqueColor = (memcmp(colorsPointer, colorPointer, len) == 0);
                                             if (isUniqueColor)
                                             {
-                                                colorUnique = System.BitConverter.ToUInt32(px, 0);
+                                                colorUnique = BitConverter.ToUInt32(px, 0);
                                                 nbTile++;
                                             }
                                         }
@@ -254,7 +254,7 @@ namespace telbeVex.Classes.RPClasses
                     long destRowSize = rect.Width*4;
 
                     byte[] destData = new byte[destRowSize * rect.Height];
-                    long srcRowSize = ((long)imgData.Length) / (long)_imgHeight;
+                    long srcRowSize = (long)imgData.Length / _imgHeight;
 
                     foreach (var tile in Tiles)
                     {
