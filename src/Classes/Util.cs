@@ -177,9 +177,9 @@ namespace telbeVex.Classes
         {
             if (arrayDest != null && pattern != null)
             {
-                int len2 = pattern.Length;
-                int filled = len2;
-                Buffer.BlockCopy(pattern, 0, arrayDest, 0, len2);
+                int patternLength = pattern.Length;
+                int filled = patternLength;
+                Buffer.BlockCopy(pattern, 0, arrayDest, 0, patternLength);
                 while (filled < arrayDest.Length)
                 {
                     Buffer.BlockCopy(arrayDest, 0, arrayDest, filled, arrayDest.Length - filled < filled ? arrayDest.Length - filled : filled);
